@@ -6,7 +6,7 @@ using Microsoft.DirectX.Direct3D;
 namespace CyberLibrary {
 	public class Cyber3D {
 		public Device device;
-		PresentParameters presentParams;
+		PresentParameters presentParams = new PresentParameters();
 		private LightType lType;
 		private Color mDiffuse;
 		private Color mAmbient;

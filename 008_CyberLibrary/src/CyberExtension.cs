@@ -10,8 +10,8 @@ namespace CyberLibrary {
 			float direction;
 			Vector3 temp = Vector3.Subtract(eye, dest);
 			// Angle from dest toward eye in the XZ plane; the sign of X picks which half-plane
-			// offset (plus or minus pi/2) applies.
-			if (temp.X > 0){
+			// offset (plus or minus pi/2) applies; X of 0 goes with the positive side.
+			if (temp.X >= 0){
 				direction = (float)(-Math.Atan((temp.Z) / (temp.X)) + (Math.PI / 2.0f));
 			}else{
 				direction = (float)(-Math.Atan((temp.Z) / (temp.X)) - (Math.PI / 2.0f));
