@@ -5,18 +5,18 @@ using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
 namespace Microsoft.DirectX.Direct3D {
-	public enum DeviceType { Hardware, Reference }
-	[Flags] public enum CreateFlags { SoftwareVertexProcessing = 0x20, HardwareVertexProcessing = 0x40 }
-	public enum Format { Unknown, A8R8G8B8 = 21, X8R8G8B8 = 22 }
-	public enum SwapEffect { Discard = 1, Flip, Copy }
-	public enum DepthFormat { Unknown, D16 = 80 }
-	public enum PresentInterval { Default = 0, One = 1, Immediate = unchecked((int)0x80000000) }
-	[Flags] public enum ClearFlags { Target = 1, ZBuffer = 2, Stencil = 4 }
-	public enum Blend { Zero = 1, One, SourceColor, InvSourceColor, SourceAlpha, InvSourceAlpha }
-	public enum Compare { Never = 1, Less, Equal, LessEqual, Greater, NotEqual, GreaterEqual, Always }
-	public enum LightType { Point = 1, Spot, Directional }
-	[Flags] public enum MeshFlags { SystemMemory = 0x110, Managed = 0x220 }
-	[Flags] public enum DrawTextFormat { None = 0 }
+	public enum DeviceType { Hardware }
+	public enum CreateFlags { SoftwareVertexProcessing }
+	public enum Format { A8R8G8B8 }
+	public enum SwapEffect { Discard }
+	public enum DepthFormat { D16 }
+	public enum PresentInterval { Default, Immediate }
+	[Flags] public enum ClearFlags { Target = 1, ZBuffer = 2 }
+	public enum Blend { SourceAlpha, InvSourceAlpha }
+	public enum Compare { GreaterEqual }
+	public enum LightType { Point, Directional }
+	public enum MeshFlags { SystemMemory }
+	public enum DrawTextFormat { None }
 	public class PresentParameters {
 		public int BackBufferCount, BackBufferWidth, BackBufferHeight;
 		public Format BackBufferFormat;

@@ -6,10 +6,10 @@ using System.Windows.Forms;
 namespace Microsoft.DirectX.DirectInput {
 	public enum Key { Return = Keys.Return, Space = Keys.Space, LeftArrow = Keys.Left,
 		UpArrow = Keys.Up, RightArrow = Keys.Right, DownArrow = Keys.Down }
-	public enum DeviceDataFormat { Keyboard, Mouse, Joystick }
-	[Flags] public enum CooperativeLevelFlags { Exclusive = 1, NonExclusive = 2, Foreground = 4, Background = 8 }
+	public enum DeviceDataFormat { Keyboard }
+	[Flags] public enum CooperativeLevelFlags { Foreground = 1, NonExclusive = 2 }
 	public class SystemGuid {
-		public static readonly Guid Keyboard = new Guid("6f1d2b61-d5a0-11cf-bfc7-444553540000");
+		public static readonly Guid Keyboard = Guid.NewGuid();
 	}
 	public class InputException : DirectXException {
 		public InputException(string message) : base(message) {

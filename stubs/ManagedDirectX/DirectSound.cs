@@ -2,6 +2,7 @@
 // no sound card: a clip is a WAV file's length, and starting or stopping it prints a line.
 using System;
 using System.IO;
+using System.Text;
 using System.Windows.Forms;
 namespace Microsoft.DirectX {
 	internal class WaveClip {
@@ -12,20 +13,21 @@ namespace Microsoft.DirectX {
 		public WaveClip(string fileName){
 			this.fileName = fileName;
 			using (BinaryReader br = new BinaryReader(new FileStream(fileName, FileMode.Open, FileAccess.Read))){
-				if (new string(br.ReadChars(4)) != "RIFF" || br.ReadInt32() < 0 || new string(br.ReadChars(4)) != "WAVE"){
+				Func<string> id = () => Encoding.ASCII.GetString(br.ReadBytes(4));
+				if (id() != "RIFF" || br.ReadInt32() == 0 || id() != "WAVE"){
 					throw new DirectXException(fileName + " is no WAV file");
 				}
 				int byteRate = 0;
 				for (;;){
-					string id = new string(br.ReadChars(4));
+					string chunk = id();
 					int size = br.ReadInt32();
-					if (id == "data" && byteRate > 0){
+					if (chunk == "data" && byteRate > 0){
 						length = TimeSpan.FromSeconds((double)size / byteRate);
 						break;
 					}
 					long next = br.BaseStream.Position + size + (size & 1);
-					if (id == "fmt "){
-						br.ReadInt32();
+					if (chunk == "fmt "){
+						br.ReadInt64();		// format tag, channels and sample rate
 						byteRate = br.ReadInt32();
 					}
 					br.BaseStream.Position = next;
@@ -49,7 +51,7 @@ namespace Microsoft.DirectX {
 	}
 }
 namespace Microsoft.DirectX.DirectSound {
-	public enum CooperativeLevel { Normal = 1, Priority, WritePrimary }
+	public enum CooperativeLevel { Normal }
 	[Flags] public enum BufferPlayFlags { Default = 0, Looping = 1 }
 	public class Device : IDisposable {
 		public void SetCooperativeLevel(Control owner, CooperativeLevel level){
