@@ -84,10 +84,10 @@ namespace Cyber
 			// Release char resources
 			if (knightCHA != null)
 			{
-				// Every slot is filled in Initialize, so the array is only non-null once all
-				// twenty exist.
+				// Slots are empty when loading the first knight failed in Initialize.
 				foreach(Character cc in knightCHA)
-					cc.Dispose();
+					if(cc != null)
+						cc.Dispose();
 			}
 		}
 

@@ -25,21 +25,25 @@ namespace CyberLibrary {
 		/// </summary>
 		public void LoadC3DFile(Device dev, string dirName, string fileName){
 			StreamReader sr = File.OpenText(dirName + fileName);
-			int i;
-			int SA = Convert.ToInt16(sr.ReadLine());		// Xファイルの数
-			models = new Model[SA];
-			for (i = 0; i < SA; i++){
-				models[i] = new Model();
-			}
-			int KA = Convert.ToInt16(sr.ReadLine());		// アニメーション数
-			// By default the animation plays through to the last frame.
-			end = KA - 1;
-			foreach (Model model in models){
-				model.LoadMesh(dev, dirName, sr.ReadLine());
-				model.animation = new Matrix[KA];
-				model.LoadAnimation(sr);
-			}
-			sr.Close();		}		// アニメーション設定関数
+			// The file is closed even when a line fails to read.
+			try{
+				int i;
+				int SA = Convert.ToInt16(sr.ReadLine());		// Xファイルの数
+				models = new Model[SA];
+				for (i = 0; i < SA; i++){
+					models[i] = new Model();
+				}
+				int KA = Convert.ToInt16(sr.ReadLine());		// アニメーション数
+				// By default the animation plays through to the last frame.
+				end = KA - 1;
+				foreach (Model model in models){
+					model.LoadMesh(dev, dirName, sr.ReadLine());
+					model.animation = new Matrix[KA];
+					model.LoadAnimation(sr);
+				}
+			}finally{
+				sr.Close();
+			}		}		// アニメーション設定関数
 		public void SetAnimation(float _begin, float _end, float _speed, bool _loop){
 			// Both begin and end are clamped to 0 through the frame count minus 1 of the first
 			// model.

@@ -51,7 +51,8 @@ namespace CyberLibrary {
 				return false;
 			}
 			if (state[key]){
-				if (flag == FREE_KEY){
+				// A press after a release, even on the very next poll, is a new push.
+				if (flag == FREE_KEY || flag == PULL_KEY){
 					flag = PUSH_KEY;
 				}else{
 					flag = HOLD_KEY;

@@ -29,8 +29,13 @@ namespace CyberLibrary {
 			try{
 				ExtendedMaterial[] mtrls;
 				// Any failure, including a missing texture file, makes this return false.
-				mesh = Mesh.FromFile(dirName + fileName, MeshFlags.SystemMemory,
+				Mesh loaded = Mesh.FromFile(dirName + fileName, MeshFlags.SystemMemory,
 					dev, out mtrls);
+				// A mesh loaded before is released once the new one has loaded.
+				if (mesh != null){
+					mesh.Dispose();
+				}
+				mesh = loaded;
 				// Materials and textures are built only on the first load; a reload keeps the old
 				// arrays unless Init has cleared them.
 				if (meshTextures == null){
