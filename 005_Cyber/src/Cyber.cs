@@ -128,21 +128,21 @@ namespace Cyber
 			input.GetInputState(Key.DownArrow, ref keyDown);
 			input.GetInputState(Key.RightArrow, ref keyRight);
 			input.GetInputState(Key.LeftArrow, ref keyLeft);
-			// Only input states 1 and 3 count as held; Up wins over Down when both are held.
-			if((keyUp == 1) || (keyUp == 3)){
+			// Only PUSH_KEY and HOLD_KEY count as held; Up wins over Down when both are held.
+			if((keyUp == CyberInput.PUSH_KEY) || (keyUp == CyberInput.HOLD_KEY)){
 				character.move.Z = -500;
 			}
-			else if((keyDown == 1) || (keyDown == 3)){
+			else if((keyDown == CyberInput.PUSH_KEY) || (keyDown == CyberInput.HOLD_KEY)){
 				character.move.Z = 500;
 			}
 			else{
 				character.move.Z = 0;
 			}
-			if((keyLeft == 1) || (keyLeft == 3)){
+			if((keyLeft == CyberInput.PUSH_KEY) || (keyLeft == CyberInput.HOLD_KEY)){
 				// Turning is 150 degrees per second, scaled by the frame time.
 				character.rotate.Y -= 150 * timer.frameTime;
 			}
-			if((keyRight == 1) || (keyRight == 3)){
+			if((keyRight == CyberInput.PUSH_KEY) || (keyRight == CyberInput.HOLD_KEY)){
 				character.rotate.Y += 150 * timer.frameTime;
 			}
 			// ContouringPath

@@ -185,12 +185,12 @@ namespace Cyber
 			input.GetInputState(Key.Return, ref keyReturn);
 
 			//キー入力
-			if(keySpace == 1)
+			if(keySpace == CyberInput.PUSH_KEY)
 			{
 				character.ChangeModel(cyber3D.device, 2, "Hero\\", "Axe.x");
 			}
 
-			if(keyReturn == 1)
+			if(keyReturn == CyberInput.PUSH_KEY)
 			{
 				character.ChangeModel(cyber3D.device, 2, "Hero\\", "RedSword.x");
 			}

@@ -162,15 +162,15 @@ namespace Cyber
 			input.GetInputState(Key.RightArrow, ref keyRight);
 			input.GetInputState(Key.LeftArrow,  ref keyLeft);
 
-			// GetInputState writes a code into each key variable; only codes 1 and 3 count as
+			// GetInputState writes a code into each key variable; only PUSH_KEY and HOLD_KEY count as
 			// held, so any other value leaves the figure still on that axis.
-			if(keyUp == 1 || keyUp == 3)
+			if(keyUp == CyberInput.PUSH_KEY || keyUp == CyberInput.HOLD_KEY)
 			{	
 				character.move.Z   = 500.0f;
 				character.rotate.Y = 180.0f;
 			}
 			else
-			if(keyDown == 1 || keyDown == 3)
+			if(keyDown == CyberInput.PUSH_KEY || keyDown == CyberInput.HOLD_KEY)
 			{	
 				character.move.Z   = -500.0f;
 				character.rotate.Y = 0.0f;
@@ -182,13 +182,13 @@ namespace Cyber
 
 			// The X branch runs after the Z branch, so with a diagonal key pair the facing from
 			// Left or Right replaces the one set for Up or Down.
-			if(keyLeft == 1 || keyLeft == 3)
+			if(keyLeft == CyberInput.PUSH_KEY || keyLeft == CyberInput.HOLD_KEY)
 			{	
 				character.move.X   = -500.0f;
 				character.rotate.Y = 90.0f;
 			}
 			else
-			if(keyRight == 1 || keyRight == 3)
+			if(keyRight == CyberInput.PUSH_KEY || keyRight == CyberInput.HOLD_KEY)
 			{	
 				character.move.X   = 500.0f;
 				character.rotate.Y = 270.0f;
