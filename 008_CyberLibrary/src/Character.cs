@@ -28,17 +28,17 @@ namespace CyberLibrary {
 			// The file is closed even when a line fails to read.
 			try{
 				int i;
-				int SA = Convert.ToInt16(sr.ReadLine());		// Xファイルの数
-				models = new Model[SA];
-				for (i = 0; i < SA; i++){
+				int modelCount = Convert.ToInt16(sr.ReadLine());		// Xファイルの数
+				models = new Model[modelCount];
+				for (i = 0; i < modelCount; i++){
 					models[i] = new Model();
 				}
-				int KA = Convert.ToInt16(sr.ReadLine());		// アニメーション数
+				int frameCount = Convert.ToInt16(sr.ReadLine());		// アニメーション数
 				// By default the animation plays through to the last frame.
-				end = KA - 1;
+				end = frameCount - 1;
 				foreach (Model model in models){
 					model.LoadMesh(dev, dirName, sr.ReadLine());
-					model.animation = new Matrix[KA];
+					model.animation = new Matrix[frameCount];
 					model.LoadAnimation(sr);
 				}
 			}finally{
@@ -107,10 +107,10 @@ namespace CyberLibrary {
 			for (int i = 0; i < models.Length; i++){
 				models[i] = new Model();
 			}
-			int temp = character.models[0].animation.Length;
-			end = temp - 1;
+			int frameCount = character.models[0].animation.Length;
+			end = frameCount - 1;
 			for (int i = 0; i < models.Length; i++){
-				models[i].animation = new Matrix[temp];
+				models[i].animation = new Matrix[frameCount];
 				models[i].Copy(character.models[i]);
 			}		}		// 座標を返す
 		public Vector3 GetPos(){
