@@ -118,11 +118,9 @@ namespace CyberLibrary {
 				                             pos.X * inv.M13 + pos.Y * inv.M23 + pos.Z * inv.M33);//ビューポートからワールド座標に変換した結果のベクトルを取得
 			Vector3 Start = new Vector3(inv.M41, inv.M42, inv.M43);//カメラの座標を取得
 
-			Mesh checkMesh = mesh;//当たり判定をとりたい…略…
-			Vector3 s = Start;
-			Vector3 r = Ray;
-			IntersectInformation i;
-			return checkMesh.Intersect(s, r, out i);}
+			IntersectInformation inter;
+			return mesh.Intersect(Start, Ray, out inter);//当たり判定をとりたい…略…
+		}
 		// 解放処理
 		public void Dispose(){
 			if (mesh != null){
