@@ -138,9 +138,9 @@ namespace Cyber
 		/// </summary>
 		private bool IsScreenChanged()
 		{
-			bool scrn = changeScreen;
+			bool change = changeScreen;
 			changeScreen = false;
-			return scrn;
+			return change;
 		}
 
 		private void OnPrivateKeyDown(object sender, KeyEventArgs e)

@@ -121,10 +121,10 @@ namespace Cyber
 		{
 			// The flag is read and cleared in one call, so the setup for a screen runs on the
 			// first frame only.
-			bool scrn	 = changeScreen;
+			bool change  = changeScreen;
 			changeScreen = false;
 
-			return scrn;
+			return change;
 		}
 
 		//内部メソッド
