@@ -43,25 +43,34 @@ namespace CyberLibrary {
 				}
 			}finally{
 				sr.Close();
-			}		}		// アニメーション設定関数
+			}
+		}
+		// アニメーション設定関数
 		public void SetAnimation(float _begin, float _end, float _speed, bool _loop){
 			// Both begin and end are clamped to 0 through the frame count minus 1 of the first
 			// model.
 			if (_begin < 0){
 				_begin = 0;
-			}			if (models.Length >= 1){
+			}
+			if (models.Length >= 1){
 				if ((int)_begin >= models[0].animation.Length){
-				_begin = models[0].animation.Length - 1;
-				}			}			frame = begin = _begin;
+					_begin = models[0].animation.Length - 1;
+				}
+			}
+			frame = begin = _begin;
 			if (_end < 0){
 				_end = 0;
 			}
 			if (models.Length >= 1){
 				if ((int)_end >= models[0].animation.Length){
 					_end = models[0].animation.Length - 1;
-				}			}			end = _end;
+				}
+			}
+			end = _end;
 			speed = _speed;
-			loop = _loop;		}		// 描画処理
+			loop = _loop;
+		}
+		// 描画処理
 		public void Draw(Device dev){
 			// Advances by speed frames per call; past end or the frame count it jumps to begin
 			// when looping, otherwise stays on end.
@@ -80,7 +89,9 @@ namespace CyberLibrary {
 				// Each part's per-frame matrix is applied before the character's world transform.
 				model.transform = model.animation[(int)frame] * transform;
 				model.Draw(dev);
-			}		}		public void Draw(Device dev, float frameTime){
+			}
+		}
+		public void Draw(Device dev, float frameTime){
 			// Time based version: speed 1 advances 60 frames per second, e.g. frameTime 0.5 moves
 			// 30 frames.
 			float temp = frame + frameTime * ONE_SECOND * speed;
@@ -97,7 +108,9 @@ namespace CyberLibrary {
 			foreach (Model model in models){
 				model.transform = model.animation[(int)frame] * transform;
 				model.Draw(dev);
-			}		}		// キャラクターをコピーする
+			}
+		}
+		// キャラクターをコピーする
 		public void Copy(Character character){
 			// With no source models this returns early and this character keeps its own models.
 			if (character.models.Length <= 0){
@@ -112,10 +125,13 @@ namespace CyberLibrary {
 			for (int i = 0; i < models.Length; i++){
 				models[i].animation = new Matrix[frameCount];
 				models[i].Copy(character.models[i]);
-			}		}		// 座標を返す
+			}
+		}
+		// 座標を返す
 		public Vector3 GetPos(){
 			return new Vector3(transform.M41, transform.M42, transform.M43);
-		}		// 画面位置を返す
+		}
+		// 画面位置を返す
 		public Point GetScreenPosition(Device dev) {
 			// Projects the character's own position, not each model's.
 			Vector4 temp = Vector3.Transform(GetPos(), Matrix.Identity);
@@ -125,25 +141,32 @@ namespace CyberLibrary {
 			
 			return new Point((int)(temp.X / temp.W * size.Width) + size.Width,
 				(int)(-(temp.Y / temp.W * size.Height)) + size.Height);
-		}		//ModelXの入れ替え
+		}
+		//ModelXの入れ替え
 		public void ChangeModel(Device dev, int num, string dirName, string fileName){
 			// Init clears the texture arrays so LoadMesh rebuilds materials for the new file.
 			models[num].Dispose();
 			models[num].Init();
 			models[num].LoadMesh(dev, dirName, fileName);
-		}		// ピック処理
+		}
+		// ピック処理
 		public bool PickRayFromPos(Device dev,int x,int y){
 			// True as soon as any part is hit.
 			for (int i = 0; i < models.Length; i++){//キャラクターの各モデルでレイピック処理をし結果を返す
 				if (models[i].PickRayFromPos(dev,x,y)){
 					return true;
 				}
-			}				return false;
-		}		// 解放処理
+			}
+			return false;
+		}
+		// 解放処理
 		public void Dispose(){
 			if (models == null){
 				return;
 			}
 			foreach (Model model in models){
 				model.Dispose();
-			}		}	}}
+			}
+		}
+	}
+}

@@ -42,7 +42,9 @@ namespace CyberLibrary {
 			}catch (DirectXException){
 				return false;
 			}
-			return true;		}		public void OnResetDevice(object sender, EventArgs e){
+			return true;
+		}
+		public void OnResetDevice(object sender, EventArgs e){
 			Device dev = (Device)sender;
 			dev.RenderState.ZBufferEnable = true;
 			dev.RenderState.Ambient = Color.White;
@@ -55,14 +57,16 @@ namespace CyberLibrary {
 			dev.RenderState.AlphaTestEnable = true;
 			dev.RenderState.ReferenceAlpha = 8;
 			dev.RenderState.AlphaFunction = Compare.GreaterEqual;
-		}		// カメラを設定する
+		}
+		// カメラを設定する
 		public void SetCamera(Vector3 eye, Vector3 dest){
 			device.Transform.View = Matrix.LookAtLH(eye, dest, new Vector3(0.0f, 1.0f, 0.0f));
 			// Near plane 100 and far plane 10000: geometry closer or farther than these distances
 			// is clipped.
 			device.Transform.Projection = Matrix.PerspectiveFovLH((float)(Math.PI / 4),
 				(float)device.Viewport.Width / (float)device.Viewport.Height, 100, 10000);
-		}		private void SetLight(){
+		}
+		private void SetLight(){
 			Material mtrl = new Material();
 			mtrl.Diffuse = mDiffuse;
 			mtrl.Ambient = mAmbient;
@@ -72,14 +76,16 @@ namespace CyberLibrary {
 			device.Lights[0].Direction = lDirection;
 			device.Lights[0].Enabled = true;
 			device.RenderState.Ambient = ambient;
-		}		public void SetLight0(LightType type, Color dif, Color amb, Color dif2, Color amb2, Vector3 dir){
+		}
+		public void SetLight0(LightType type, Color dif, Color amb, Color dif2, Color amb2, Vector3 dir){
 			lType = type;
 			mDiffuse = dif;
 			mAmbient = amb;
 			lDiffuse = dif2;
 			ambient = amb2;
 			lDirection = dir;
-		}		public void SetLight1(LightType type, Color dif, Color amb, Color dif2, Color amb2, Vector3 dir){
+		}
+		public void SetLight1(LightType type, Color dif, Color amb, Color dif2, Color amb2, Vector3 dir){
 			Material mtrl = new Material();
 			mtrl.Diffuse = dif;
 			mtrl.Ambient = amb;
@@ -89,9 +95,11 @@ namespace CyberLibrary {
 			device.Lights[1].Direction = dir;
 			device.Lights[1].Enabled = true;
 			device.RenderState.Ambient = amb2;
-		}		public void BeginScene(){
+		}
+		public void BeginScene(){
 			BeginScene(Color.Black);
-		}		public void BeginScene(Color color){
+		}
+		public void BeginScene(Color color){
 			// Does nothing until Create has succeeded.
 			if (device == null){
 				return;
@@ -99,12 +107,16 @@ namespace CyberLibrary {
 			device.Clear(ClearFlags.Target | ClearFlags.ZBuffer, color, 1.0f, 0);
 			device.BeginScene();
 			SetLight();
-		}		public void EndScene(){
+		}
+		public void EndScene(){
 			device.EndScene();
 			device.Present();
-		}		public void Dispose(){
+		}
+		public void Dispose(){
 			if (device != null){
 				device.Dispose();
 			}
 			Cursor.Show();
-		}	}}
+		}
+	}
+}

@@ -22,7 +22,9 @@ namespace CyberLibrary {
 			device = new Device( SystemGuid.Keyboard );
 			device.SetDataFormat( DeviceDataFormat.Keyboard );
 			device.SetCooperativeLevel( owner, CooperativeLevelFlags.Foreground |
-				CooperativeLevelFlags.NonExclusive );		}		public bool GetInputState(Key key, ref int flag) {
+				CooperativeLevelFlags.NonExclusive );
+		}
+		public bool GetInputState(Key key, ref int flag) {
 			KeyboardState state = null;
 			// キーの状態を取得する
 			try{
@@ -63,4 +65,7 @@ namespace CyberLibrary {
 			}else{
 				flag = FREE_KEY;
 			}
-			return false;		}	}}
+			return false;
+		}
+	}
+}

@@ -26,7 +26,9 @@ namespace CyberLibrary {
 		public void Play(int number, bool loop) {
 			// number must be an index returned by LoadSound; empty slots are skipped silently.
 			if (buffer[number] != null)
-				buffer[number].Play(0, loop ? BufferPlayFlags.Looping : BufferPlayFlags.Default);		}		public void Stop(int number){
+				buffer[number].Play(0, loop ? BufferPlayFlags.Looping : BufferPlayFlags.Default);
+		}
+		public void Stop(int number){
 			if (buffer[number] != null){
 				buffer[number].Stop();
 			}
@@ -38,4 +40,7 @@ namespace CyberLibrary {
 			foreach (SecondaryBuffer buf in buffer){
 				if (buf != null)
 					buf.Dispose();
-			}		}	}}
+			}
+		}
+	}
+}

@@ -15,7 +15,9 @@ namespace CyberLibrary {
 			frameTime = 1 / fps;
 			frameCount = 0;
 			beginTime = DateTime.Now;
-			preTime = DateTime.Now;		}		// タイマー処理
+			preTime = DateTime.Now;
+		}
+		// タイマー処理
 		public void Timer() {
 			// フレームレートをカウント
 			frameCount++;
@@ -31,8 +33,12 @@ namespace CyberLibrary {
 				beginTime = now;
 				//フレームカウントを初期化
 				frameCount = 0;
-			}			// 1フレームの時間を計測
+			}
+			// 1フレームの時間を計測
 			TimeSpan ts2 = now - preTime;
 			// Actual seconds since the previous call, used as the frame step.
 			frameTime = (float)(ts2.TotalSeconds);
-			preTime = now;	}	}}
+			preTime = now;
+		}
+	}
+}

@@ -24,7 +24,8 @@ namespace CyberLibrary {
 			transform = Matrix.Identity;
 			flag = true;
 			count = 0;
-		}		// Xファイルを読み込む
+		}
+		// Xファイルを読み込む
 		public bool LoadMesh(Device dev, string dirName, string fileName){
 			try{
 				ExtendedMaterial[] mtrls;
@@ -46,11 +47,17 @@ namespace CyberLibrary {
 						// Ambient is copied from diffuse so the material also reacts to the
 						// ambient light.
 						meshMaterials[i].Ambient = meshMaterials[i].Diffuse;
-					if (mtrls[i].TextureFilename != null){
-						meshTextures[i] = TextureLoader.FromFile(dev, dirName + mtrls[i].TextureFilename);
+						if (mtrls[i].TextureFilename != null){
+							meshTextures[i] = TextureLoader.FromFile(dev, dirName + mtrls[i].TextureFilename);
+						}
 					}
-					}
-				}	return true;		}			catch{			return false;		}		}		// アニメーションを読み込む
+				}
+				return true;
+			}catch{
+				return false;
+			}
+		}
+		// アニメーションを読み込む
 		/// <summary>
 		/// Reads one line per frame, each holding 16 comma-separated values in row order M11 to
 		/// M44; animation must already be sized.
@@ -67,14 +74,18 @@ namespace CyberLibrary {
 				animation[i].M33 = Convert.ToSingle(temp[10]);	animation[i].M34 = Convert.ToSingle(temp[11]);
 				animation[i].M41 = Convert.ToSingle(temp[12]);	animation[i].M42 = Convert.ToSingle(temp[13]);
 				animation[i].M43 = Convert.ToSingle(temp[14]);	animation[i].M44 = Convert.ToSingle(temp[15]);
-			}		}		// 描画処理
+			}
+		}
+		// 描画処理
 		public void Draw(Device dev){
 			dev.Transform.World = transform;
 			for (int i = 0; i < meshMaterials.Length; i++){
 				dev.Material = meshMaterials[i];
 				dev.SetTexture(0, meshTextures[i]);
 				mesh.DrawSubset(i);
-			}		}		// モデルをコピーする
+			}
+		}
+		// モデルをコピーする
 		public void Copy(Model model){
 			// The mesh, materials and textures are shared with the source, not duplicated, so
 			// disposing either model frees them for both.
@@ -87,10 +98,13 @@ namespace CyberLibrary {
 			// animation must already be allocated with at least as many entries as the source.
 			for (int i = 0; i < model.animation.Length; i++){
 				animation[i] = model.animation[i];
-			}		}		// 座標を返す
+			}
+		}
+		// 座標を返す
 		public Vector3 GetPos(){
 			return new Vector3(transform.M41, transform.M42, transform.M43);
-		}		// 画面位置を返す
+		}
+		// 画面位置を返す
 		public Point GetScreenPosition(Device dev){
 			// Projects the model origin through the current world, view and projection, then maps
 			// clip space to pixels with Y pointing down.
@@ -100,7 +114,8 @@ namespace CyberLibrary {
 			Size size = new Size(dev.Viewport.Width / 2, dev.Viewport.Height / 2);
 			return new Point((int)(temp.X / temp.W * size.Width) + size.Width,
 				(int)(-(temp.Y / temp.W * size.Height)) + size.Height);
-		}		// ピック処理
+		}
+		// ピック処理
 		public bool PickRayFromPos(Device dev,int x,int y){
 			// Converts the pixel to a view-space direction at depth 1 using the projection scale
 			// terms.
@@ -135,4 +150,6 @@ namespace CyberLibrary {
 				}
 			}
 			meshTextures = null;
-		}	}}
+		}
+	}
+}
